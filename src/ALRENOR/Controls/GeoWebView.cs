@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace ALRENOR.Controls
+{
+    /// <summary>
+    /// Adds nothing to WebView yet.
+    /// </summary>
+    public class GeoWebView : WebView
+    {
+        public GeoWebView()
+        {
+        }
+    }
+}
