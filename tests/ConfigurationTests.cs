@@ -46,7 +46,8 @@ public class ConfigurationTests : Fresh
             {
                 using var client = await listener.AcceptTcpClientAsync();
                 var stream = client.GetStream();
-                await stream.ReadAsync(new byte[8192]);
+                var request = new StreamReader(stream);
+                while (!string.IsNullOrEmpty(await request.ReadLineAsync())) { }
                 byte[] body = Encoding.UTF8.GetBytes(_served);
                 await stream.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 200 OK\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n").Concat(body).ToArray());
             }
