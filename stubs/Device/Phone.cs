@@ -34,8 +34,8 @@ public static class Phone
     private static Page Shown
         => Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() ?? Application.Current.MainPage;
 
-    private static Android.Webkit.WebView Browser(FormsAppCompatActivity activity)
-        => ((WebViewRenderer)activity.Renderers[((IElementController)Shown).Descendants().OfType<WebView>().Single()]).Control;
+    private static Android.Webkit.WebView Browser(FormsAppCompatActivity activity, WebView web)
+        => ((WebViewRenderer)activity.Renderers[web]).Control;
 
     public static string Screen(FormsAppCompatActivity activity)
     {
@@ -66,7 +66,7 @@ public static class Phone
                 screen.AppendLine($"[{button.AutomationId}]");
                 break;
             case WebView web:
-                var control = Browser(activity);
+                var control = Browser(activity, web);
                 screen.AppendLine($"{control.Url} back:{web.CanGoBack} forward:{web.CanGoForward} location:{control.LocationAllowed}");
                 break;
             case ListView list:
@@ -91,15 +91,16 @@ public static class Phone
     {
         var elements = ((IElementController)Shown).Descendants();
         var list = elements.OfType<ListView>().FirstOrDefault();
+        var web = elements.OfType<WebView>().FirstOrDefault();
 
         if (activity.Prompt != null)
             activity.Answer(input);
         else if (list != null && int.TryParse(input, out int row) && row >= 1 && row <= list.TemplatedItems.Count)
             ((IListViewController)list).NotifyRowTapped(row - 1, list.TemplatedItems[row - 1]);
-        else if (input.StartsWith("open "))
-            Browser(activity).Follow(input.Substring(5));
-        else if (input == "locate")
-            Browser(activity).Locate();
+        else if (web != null && input.StartsWith("open "))
+            Browser(activity, web).Follow(input.Substring(5));
+        else if (web != null && input == "locate")
+            Browser(activity, web).Locate();
         else
             (elements.OfType<Button>().FirstOrDefault(b => b.AutomationId == input) as IButtonController)?.SendClicked();
     }
