@@ -71,7 +71,7 @@ namespace Android.Content
 {
     public class Context
     {
-        private Dictionary<string, Action> answers;
+        private Dictionary<string, Action> _answers;
 
         public Java.IO.File FilesDir => new Java.IO.File(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
 
@@ -86,7 +86,7 @@ namespace Android.Content
         public void Show(string text, Dictionary<string, Action> answers)
         {
             Prompt = $"{text} [{string.Join("/", answers.Keys)}]";
-            this.answers = answers;
+            _answers = answers;
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace Android.Content
         /// </summary>
         public void Answer(string answer)
         {
-            if (answers.TryGetValue(answer, out Action action))
+            if (_answers.TryGetValue(answer, out Action action))
             {
                 Prompt = null;
                 action();

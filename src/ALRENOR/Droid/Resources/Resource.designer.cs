@@ -1,4 +1,4 @@
-// Ids of the Android resources that the code names, as the Android build generates them.
+// Ids of the Android resources that the code names, kept as the Android build writes them.
 namespace ALRENOR.Droid
 {
     public partial class Resource
