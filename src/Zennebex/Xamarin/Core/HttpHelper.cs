@@ -37,15 +37,16 @@ namespace Zennebex.Xamarin.Core
         /// </summary>
         public static string DownloadString(string url, DownloadProgressDelegate downloadProgressDelegate = null, double timeout = 60)
         {
-            var wc = new TimeoutWebClient(timeout);
+            using (var wc = new TimeoutWebClient(timeout))
+            {
+                // Only asynchronous WebClient calls raise DownloadProgressChanged, so this callback is
+                // not reached by the synchronous download below.
+                wc.DownloadProgressChanged += (s, e) => downloadProgressDelegate?.Invoke(e.ProgressPercentage);
 
-            // Only asynchronous WebClient calls raise DownloadProgressChanged, so this callback is
-            // not reached by the synchronous download below.
-            wc.DownloadProgressChanged += (s, e) => downloadProgressDelegate?.Invoke(e.ProgressPercentage);
+                var result = wc.DownloadString(url);
 
-            var result = wc.DownloadString(url);
-
-            return result;
+                return result;
+            }
         }
 
         /// <summary>
@@ -53,11 +54,12 @@ namespace Zennebex.Xamarin.Core
         /// </summary>
         public static async Task<byte[]> DownloadBytes(string url, DownloadProgressDelegate downloadProgressDelegate = null, double timeout = 60)
         {
-            var wc = new TimeoutWebClient(timeout);
+            using (var wc = new TimeoutWebClient(timeout))
+            {
+                wc.DownloadProgressChanged += (s, e) => downloadProgressDelegate?.Invoke(e.ProgressPercentage);
 
-            wc.DownloadProgressChanged += (s, e) => downloadProgressDelegate?.Invoke(e.ProgressPercentage);
-
-            return await wc.DownloadDataTaskAsync(url);
+                return await wc.DownloadDataTaskAsync(url);
+            }
         }
     }
 }
