@@ -43,9 +43,7 @@ namespace Zennebex.Xamarin.Core
                 // not reached by the synchronous download below.
                 wc.DownloadProgressChanged += (s, e) => downloadProgressDelegate?.Invoke(e.ProgressPercentage);
 
-                var result = wc.DownloadString(url);
-
-                return result;
+                return wc.DownloadString(url);
             }
         }
 
