@@ -23,7 +23,7 @@ namespace ALRENOR
 
             // Sizes the list to show every row with no inner scrolling, e.g. 4 links at 50 each
             // give 200.
-            this.lstLiens.HeightRequest = ALRENORConfiguration.Current.Parameters.Liens.Count * (double)lstLiens.RowHeight;
+            this.lstLiens.HeightRequest = ALRENORConfiguration.Current.Parameters.Liens.Count * lstLiens.RowHeight;
             this.lstLiens.ItemSelected += (sender, e) =>
             {
                 // Clearing SelectedItem below raises ItemSelected again with null, which returns
