@@ -5,15 +5,15 @@ using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 /// <summary>
-/// The jobs from the start the user uses: the phone launching MainActivity, then taps.
+/// The app as the user starts it: the phone launching MainActivity, then taps.
 /// </summary>
-public class JobTests : Fresh
+public class AppTests : Fresh
 {
     private const string Menu = "=== KeepScreenOn, Fullscreen\nBienvenue dans ALRENOR\n(150 high)\n1. Carte\n----\n2. Encyclopédie\n----\n3. Météo\n";
     private const string Buttons = "=== KeepScreenOn, Fullscreen\n[close]\n[back]\n[forward]\n";
     private readonly FormsAppCompatActivity _phone;
 
-    public JobTests() => _phone = Phone.Launch();
+    public AppTests() => _phone = Phone.Launch();
 
     private string Tap(params string[] taps)
     {
